@@ -1,6 +1,5 @@
 using System.Data;
 using System.Linq;
-using ixtaRix;
 using Xunit;
 
 namespace ixtaRix.Tests
