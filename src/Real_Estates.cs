@@ -112,8 +112,8 @@ namespace ixtaRix
             {
                 try
                 {
-                    // The schedule is rebuilt when it is missing or has no rows. It is not rebuilt
-                    // when inputs change after it was built.
+                    // The schedule is rebuilt when it is missing or has no rows. Setting an input
+                    // it is built from drops it, so the next read rebuilds it.
                     if (_FM_MontlyAmortizationTable == null || (_FM_MontlyAmortizationTable != null && _FM_MontlyAmortizationTable.Rows.Count == 0))
                     {
                         this.CalculateFirstAmortizations();
@@ -302,6 +302,7 @@ namespace ixtaRix
                 if (_pp != _ql)
                 {
                     _FM_purchasePrice = value;
+                    _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
                 }
             }
         }
@@ -374,6 +375,7 @@ namespace ixtaRix
                 if (_pp != _ql)
                 {
                     _FM_IR = value;
+                    _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
                 }
             }
         }
@@ -392,6 +394,7 @@ namespace ixtaRix
                 if (_pp != _ql)
                 {
                     _FM_term = value;
+                    _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
                 }
             }
         }
@@ -446,6 +449,7 @@ namespace ixtaRix
                 if (_pp != _ql)
                 {
                     _FM_financingLTV = value;
+                    _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
                 }
             }
         }

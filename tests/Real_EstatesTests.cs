@@ -71,18 +71,19 @@ namespace ixtaRix.Tests
         }
 
         [Fact]
-        public void SchedulesFollowInputsOnlyAfterRebuild()
+        public void SchedulesFollowInputChanges()
         {
             Real_Estates re = Loan();
-            DataTable before = re.FM_MontlyAmortizationTable;
-
-            re.FM_purchasePrice = 1200000;
-            Assert.Same(before, re.FM_MontlyAmortizationTable);
             Assert.Equal(697907.68, re.FM_DisposingMortageBalance, 2);
 
-            re.CalculateFirstAmortizations();
+            re.FM_purchasePrice = 1200000;
+            Assert.Equal(837489.21, re.FM_DisposingMortageBalance, 2);
             Assert.Equal(4500, (double)re.FM_MontlyAmortizationTable.Rows[0]["Interest"], 6);
             Assert.Equal(900000, re.FM_YearlyAmortizationTable.Rows.Cast<DataRow>().Sum(r => (double)r["ScheduledPrinicipal"]), 6);
+
+            re.FM_term = 120;
+            Assert.Equal(120, re.FM_MontlyAmortizationTable.Rows.Count);
+            Assert.Equal(10, re.FM_YearlyAmortizationTable.Rows.Count);
         }
     }
 }
