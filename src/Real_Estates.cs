@@ -278,10 +278,7 @@ namespace ixtaRix
             {
                 // Setters here only assign when the new value differs. Null compares equal to
                 // null, so setting null twice leaves the field unchanged.
-                Double? _pp = _HoldPeriod;
-                Double? _ql = value;
-
-                if (_pp != _ql)
+                if (_HoldPeriod != value)
                 {
                     _HoldPeriod = value;
                 }
@@ -296,10 +293,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_purchasePrice;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_purchasePrice != value)
                 {
                     _FM_purchasePrice = value;
                     _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
@@ -315,10 +309,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_loanFees;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_loanFees != value)
                 {
                     _FM_loanFees = value;
                 }
@@ -333,10 +324,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_acquisitionCosts;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_acquisitionCosts != value)
                 {
                     _FM_acquisitionCosts = value;
                 }
@@ -351,10 +339,7 @@ namespace ixtaRix
             }
             set
             {
-                bool? _pp = _FM_acquisitionCostsCapitalized;
-                bool? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_acquisitionCostsCapitalized != value)
                 {
                     _FM_acquisitionCostsCapitalized = value;
                 }
@@ -369,10 +354,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_IR;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_IR != value)
                 {
                     _FM_IR = value;
                     _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
@@ -388,10 +370,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_term;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_term != value)
                 {
                     _FM_term = value;
                     _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
@@ -407,10 +386,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_amortization;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_amortization != value)
                 {
                     _FM_amortization = value;
                 }
@@ -425,10 +401,7 @@ namespace ixtaRix
             }
             set
             {
-                int? _pp = _FM_FV;
-                int? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_FV != value)
                 {
                     _FM_FV = value;
                 }
@@ -443,10 +416,7 @@ namespace ixtaRix
             }
             set
             {
-                double? _pp = _FM_financingLTV;
-                double? _ql = value;
-
-                if (_pp != _ql)
+                if (_FM_financingLTV != value)
                 {
                     _FM_financingLTV = value;
                     _FM_MontlyAmortizationTable = _FM_YearlyAmortizationTable = null;
