@@ -41,7 +41,6 @@ namespace ixtaRix
         {
             get
             {
-                double _d;
                 if (FM_IR != null && FM_term != null)
                 {
                     try
@@ -50,8 +49,7 @@ namespace ixtaRix
                         // months. The sign follows Financial.Pmt, so a payment comes back
                         // negative. For example, 750,000 at 0.06 over 360 months gives about
                         // -4,496.63.
-                        _d = Financial.Pmt((double)FM_IR / 12, (double)FM_term, Fm_LoanAmount, 0, DueDate.EndOfPeriod);
-                        return _d < 0 ? _d : _d;
+                        return Financial.Pmt((double)FM_IR / 12, (double)FM_term, Fm_LoanAmount, 0, DueDate.EndOfPeriod);
                     }
                     catch (Exception)
                     {
